@@ -268,10 +268,11 @@ public class Game : MonoBehaviour
 		if (redScore > blueScore)
 		{
 			winners = "red";
+			losers = "blue";
 		}
 		else if (blueScore > redScore)
 		{
-			losers = "blue";
+			winners = "blue";
 		}
 		else
 		{
