@@ -39,6 +39,8 @@ public class GameTests
 
     static WaveBlock Block(WaveMatrix matrix, int w, int l) => matrix.blocks[w][l].GetComponent<WaveBlock>();
 
+    static (WaveBlock.PlayerState red, WaveBlock.PlayerState blue) States(WaveBlock block) => (block.redState, block.blueState);
+
     static Cursor Player(string id) => Host.All<Cursor>().Single(c => c.ID == id);
 
     static void ScoreAll(float goalX)
@@ -62,7 +64,7 @@ public class GameTests
         Assert.Equal(WaveBlock.PlayerState.Neutral, Block(blue, 2, 5).blueState);
         Assert.Equal(WaveBlock.PlayerState.Primary, Block(red, 2, 3).redState);
         Assert.Equal(WaveBlock.PlayerState.Primary, Block(blue, 0, 0).blueState);
-        Assert.All(Matrix("Field").blocks.SelectMany(row => row), b => Assert.Equal(default, (b.GetComponent<WaveBlock>().redState, b.GetComponent<WaveBlock>().blueState)));
+        Assert.All(Matrix("Field").blocks.SelectMany(row => row), b => Assert.Equal(default, States(b.GetComponent<WaveBlock>())));
         Ball ball = Host.All<Ball>().Single();
         Assert.InRange(ball.transform.position.x, 3f, 5f);
         Assert.All(Host.All<BallSpawnPoint>(), p => Assert.False(p.GetComponent<Renderer>().enabled));
@@ -87,7 +89,7 @@ public class GameTests
         Assert.Equal(WaveBlock.PlayerState.Neutral, Block(field, w + 2, l).redState);
         Player("P2").transform.position = at;
         Host.Frame(Frame);
-        Assert.Equal((WaveBlock.PlayerState.Primary, WaveBlock.PlayerState.Primary), (Block(field, w, l).redState, Block(field, w, l).blueState));
+        Assert.Equal((WaveBlock.PlayerState.Primary, WaveBlock.PlayerState.Primary), States(Block(field, w, l)));
     }
 
     [Fact]
@@ -180,7 +182,7 @@ public class GameTests
         wave.InitWave(board.blocks[0][0].transform, game.magnitude, game.delay, game.damp, "gray", 999);
         wave.TriggerWave();
         Run(1f);
-        Assert.All(board.blocks.SelectMany(row => row), b => Assert.Equal(default, (b.GetComponent<WaveBlock>().redState, b.GetComponent<WaveBlock>().blueState)));
+        Assert.All(board.blocks.SelectMany(row => row), b => Assert.Equal(default, States(b.GetComponent<WaveBlock>())));
     }
 
     [Fact]
@@ -243,8 +245,8 @@ public class GameTests
         Assert.Empty(Host.All<Ball>());
         Assert.True(game.redCursor.disabled && game.blueCursor.disabled);
         WaveMatrix field = game.field;
-        Assert.Equal((WaveBlock.PlayerState.Neutral, WaveBlock.PlayerState.Primary), (Block(field, 0, 5).redState, Block(field, 0, 5).blueState));
-        Assert.Equal((WaveBlock.PlayerState.Primary, WaveBlock.PlayerState.Neutral), (Block(field, 15, 5).redState, Block(field, 15, 5).blueState));
+        Assert.Equal((WaveBlock.PlayerState.Neutral, WaveBlock.PlayerState.Primary), States(Block(field, 0, 5)));
+        Assert.Equal((WaveBlock.PlayerState.Primary, WaveBlock.PlayerState.Neutral), States(Block(field, 15, 5)));
         game.redCursor.transform.position = new Vector3(4.4f, 1f, 3.3f);
         for (int i = 0; i < 4; i++)
         {

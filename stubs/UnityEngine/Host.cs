@@ -102,17 +102,15 @@ namespace UnityEngine
 
         internal static void Enter(GameObject go)
         {
-            foreach (GameObject part in go.transform.Tree())
+            List<GameObject> parts = go.transform.Tree().ToList();
+            foreach (GameObject part in parts)
             {
                 part.live = true;
                 objects.Add(part);
             }
-            if (!loading)
+            foreach (GameObject part in parts)
             {
-                foreach (GameObject part in go.transform.Tree().ToList())
-                {
-                    part.components.ForEach(Awake);
-                }
+                part.components.ForEach(Awake);
             }
         }
 

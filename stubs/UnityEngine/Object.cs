@@ -11,20 +11,16 @@ namespace UnityEngine
     {
         public virtual string name { get; set; }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = Instantiate(original);
-            Transform root = clone is GameObject go ? go.transform : ((Component)(Object)clone).transform;
-            root.position = position;
-            root.rotation = rotation;
-            return clone;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, (position, rotation));
+
+        public static T Instantiate<T>(T original) where T : Object => Clone(original, null);
 
         /// <summary>
         /// Clones the whole hierarchy with its components and field values; references into the
-        /// hierarchy point at the clones. The clone is put in the scene and gets Awake at once.
+        /// hierarchy point at the clones. The clone takes the pose, if one is given, and is then
+        /// put in the scene, where it gets Awake at once.
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object
+        static T Clone<T>(T original, (Vector3 position, Quaternion rotation)? pose) where T : Object
         {
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
@@ -53,6 +49,11 @@ namespace UnityEngine
             var clone = (GameObject)map[source];
             clone.name += "(Clone)";
             clone.transform.parentTransform = null;
+            if (pose != null)
+            {
+                clone.transform.position = pose.Value.position;
+                clone.transform.rotation = pose.Value.rotation;
+            }
             Host.Enter(clone);
             return (T)map[original];
         }
@@ -167,8 +168,13 @@ namespace UnityEngine
             get => parent == null ? localPosition : parent.position + parent.rotation * Vector3.Scale(parent.lossyScale, localPosition);
             set
             {
-                Vector3 scale = parent == null ? default : parent.lossyScale;
-                localPosition = parent == null ? value : Vector3.Scale(Quaternion.Inverse(parent.rotation) * (value - parent.position), new Vector3(1f / scale.x, 1f / scale.y, 1f / scale.z));
+                if (parent == null)
+                {
+                    localPosition = value;
+                    return;
+                }
+                Vector3 scale = parent.lossyScale;
+                localPosition = Vector3.Scale(Quaternion.Inverse(parent.rotation) * (value - parent.position), new Vector3(1f / scale.x, 1f / scale.y, 1f / scale.z));
             }
         }
 
