@@ -153,7 +153,7 @@ public class Wave : MonoBehaviour
                     nextRing.Add(IDn);
                 }
 
-                directions[IDx][IDy + 1] = new Vector4(directions[IDx][IDy + 1].x, directions[IDx][IDy + 1].y, directions[IDx][IDy + 1].w, 1.0f);
+                directions[IDx][IDy + 1] = new Vector4(directions[IDx][IDy + 1].x, directions[IDx][IDy + 1].y, directions[IDx][IDy + 1].z, 1.0f);
             }
             if (directions[IDx][IDy].w == 0.0f && IDy > 0) // not overlap + not on edge
             {
