@@ -20,7 +20,7 @@ public class Ball : MonoBehaviour
 	{
 		// The effect object is spawned before this ball is destroyed so it takes the ball's last
 		// position and rotation.
-		GameObject ballnade = Instantiate(ballnadeFab, transform.position, transform.rotation);
+		Instantiate(ballnadeFab, transform.position, transform.rotation);
 		Destroy(gameObject);
 	}
 }

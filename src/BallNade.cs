@@ -24,10 +24,9 @@ public class BallNade : MonoBehaviour
 			Vector3 force = Random.insideUnitSphere;
 			force *= explodeForce;
 			fragment.GetComponent<Rigidbody>().AddForce(force);
-			Quaternion rot = Random.rotation;
 			// Euler angles run 0 to 360 per axis, so the torque always points into positive axes
 			// and is scaled by explodeTorque.
-			Vector3 spin = rot.eulerAngles;
+			Vector3 spin = Random.rotation.eulerAngles;
 			fragment.GetComponent<Rigidbody>().AddRelativeTorque(spin*explodeTorque);
 		}
 

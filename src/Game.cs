@@ -159,8 +159,7 @@ public class Game : MonoBehaviour
 			{
 				Transform ball = Instantiate(ballFab, point.position, Random.rotation);
 				ball.GetComponent<Rigidbody>().AddForce(ballSpawnForce);
-				Quaternion rot = Random.rotation;
-				Vector3 spin = rot.eulerAngles;
+				Vector3 spin = Random.rotation.eulerAngles;
 				ball.GetComponent<Rigidbody>().AddRelativeTorque(spin*ballSpawnTorque);
 				balls.Add(ball);
 			}

@@ -62,8 +62,7 @@ public class Wave : MonoBehaviour
             List<Vector4> row = new List<Vector4>();
             for (int l = 0; l < field.length; l++)
             {
-                Vector4 addition = new Vector4(0.0f, 0.0f, 0.0f, 0.0f);
-                row.Add(addition);
+                row.Add(new Vector4(0.0f, 0.0f, 0.0f, 0.0f));
             }
             directions.Add(row);
         }
